@@ -6,7 +6,6 @@ using Android.Widget;
 using Android.OS;
 using ActionRadar.Core.Concretes;
 using Newtonsoft.Json;
-using Droid.Activities;
 using ActionRadar.Core.Patterns;
 using ActionRadar.Core.Managers;
 using Android.Runtime;

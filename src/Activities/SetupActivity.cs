@@ -20,7 +20,6 @@ using Hummus.Core.Security;
 using ActionRadar.Core.Security;
 using ActionRadar.Core.Localization;
 using ActionRadar.Core.Helpers;
-using Droid.Activities;
 using HockeyApp.Android;
 using HockeyApp.Android.Metrics;
 
@@ -45,6 +44,7 @@ namespace ActionRadar.Droid.Activities
             // Marks this session as first-run before the account exists.
             LazyStatic<SessionManager>.Static.FirtTime = true;
             this.setupViews();
+            this.localize();
             this.createAccount();           
         }
 

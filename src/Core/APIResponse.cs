@@ -1,0 +1,12 @@
+namespace ActionRadar.Core.Responses
+{
+    /// <summary>
+    /// A reply of the API: its status, OK or ERROR, a message, and the token of a login.
+    /// </summary>
+    public class APIResponse
+    {
+        public string status { get; set; }
+        public string message { get; set; }
+        public string token { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ActionRadar.UI.Adapters
+{
+    /// <summary>
+    /// The views of one list row.
+    /// </summary>
+    public class GeneralViewHolder
+    {
+    }
+}
