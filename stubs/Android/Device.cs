@@ -126,7 +126,7 @@ namespace Android.App
             switch (words[0])
             {
                 case "tap":
-                    top.FindViewById<View>(_ids[words[1]]).PerformClick();
+                    (top.FindViewById<View>(_ids[words[1]]) ?? throw new ArgumentException("no " + words[1] + " on the screen")).PerformClick();
                     break;
                 case "item":
                     ((ListView)top.Content.All().First(v => v is ListView)).ClickItem(int.Parse(words[1]));
