@@ -1,12 +1,11 @@
 namespace ActionRadar.Core.Responses
 {
     /// <summary>
-    /// A reply of the API: its status, OK or ERROR, a message, and the token of a login.
+    /// A reply of the API: its status, OK or ERROR, and the token of a login.
     /// </summary>
     public class APIResponse
     {
         public string status { get; set; }
-        public string message { get; set; }
         public string token { get; set; }
     }
 }

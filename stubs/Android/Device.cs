@@ -138,7 +138,7 @@ namespace Android.App
                     ((AlertDialog)top.Dialogs.Last(d => d is AlertDialog)).Ok();
                     break;
                 case "back":
-                    Back();
+                    back();
                     break;
                 case "fix":
                     double latitude = number(words[1]), longitude = number(words[2]);
@@ -173,7 +173,7 @@ namespace Android.App
             activity.Create();
         }
 
-        internal void Back()
+        private void back()
         {
             if (Stack.Count > 0)
             {
