@@ -58,10 +58,12 @@ namespace ActionRadar.Tests
                 phone.Do("provider network on");
                 Assert.Contains("progress: Finding your city...", phone.Do("back"));
                 Assert.Contains("Error: #2", phone.Do("fix 50.1 10.2"));
+                Assert.DoesNotContain("progress:", phone.Screen);
                 phone.Do("ok");
                 phone.Do("back");
                 phone.StopServer();
                 Assert.Contains("Error: #4", phone.Do(Fix));
+                Assert.DoesNotContain("progress:", phone.Screen);
             }
         }
 

@@ -84,12 +84,14 @@ namespace ActionRadar.Droid.Activities
                     }
                     else
                     {
+                        _progDiag.Dismiss();
                         MetricsManager.TrackEvent("Login failed. Recreating user account.");
                         startIntent(typeof(SetupActivity));
                     }
                 }
                 catch (Exception)
                 {
+                    _progDiag.Dismiss();
                     MetricsManager.TrackEvent("Recreating user account. Token couldn't be found.");
                     startIntent(typeof(SetupActivity));
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Threading.Tasks;
 
 using Android.App;
 using Android.Content;
@@ -165,9 +166,15 @@ namespace ActionRadar.Droid.Activities
             {
                 // Both providers report to this listener at 500 ms and 10 m minimums, and the
                 // first fix from either one is used. If the GPS request throws, the network
-                // request below is not made, and the error only goes to metrics.
-                _locationManager.RequestLocationUpdates(LocationManager.GpsProvider, 500, 10, this);
-                _locationManager.RequestLocationUpdates(LocationManager.NetworkProvider, 500, 10, this);
+                // request is still made, and the error goes to metrics.
+                try
+                {
+                    _locationManager.RequestLocationUpdates(LocationManager.GpsProvider, 500, 10, this);
+                }
+                finally
+                {
+                    _locationManager.RequestLocationUpdates(LocationManager.NetworkProvider, 500, 10, this);
+                }
             }
             catch (Exception err)
             {
@@ -187,16 +194,16 @@ namespace ActionRadar.Droid.Activities
         /// _progDiag was created in checkLocationAvailability before updates were requested, so it
         /// is set here.
         /// </summary>
-        private void determineCurrentCity()
+        private async void determineCurrentCity()
         {
             double latitude = SessionManager.Static.Latitude;
             double longitude = SessionManager.Static.Longitude;
 
             try
             {
-                // Only the best single match is requested. Geocoder throws when its backend is
-                // unreachable, which leads to error #3.
-                IList<Address> possibleAddresses = _geoCoder.GetFromLocation(latitude, longitude, 1);
+                // Only the best single match is requested, off the UI thread. Geocoder throws when
+                // its backend is unreachable, which leads to error #3.
+                IList<Address> possibleAddresses = await Task.Run(() => _geoCoder.GetFromLocation(latitude, longitude, 1));
                 if (possibleAddresses.Count > 0)
                 {
                     _locationError = false;
@@ -209,6 +216,7 @@ namespace ActionRadar.Droid.Activities
                 }
                 else
                 {
+                    _progDiag.Dismiss();
                     RunOnUiThread(() =>
                         showAlertDialog(Localization.Static.Raw(ResourceKeyNames.Static.NoCityFound), 2));
                 }
@@ -217,6 +225,7 @@ namespace ActionRadar.Droid.Activities
             {
                 Console.WriteLine(err.Message);
                 MetricsManager.TrackEvent(string.Format("{0}\n{1}", err.Message, err.StackTrace));
+                _progDiag.Dismiss();
                 RunOnUiThread(() =>
                     showAlertDialog(Localization.Static.Raw(ResourceKeyNames.Static.ServerError), 3));
             }
@@ -258,6 +267,7 @@ namespace ActionRadar.Droid.Activities
             {
                 Console.WriteLine(err.Message);
                 MetricsManager.TrackEvent(string.Format("{0}\n{1}", err.Message, err.StackTrace));
+                RunOnUiThread(() => _progDiag.Dismiss());
                 RunOnUiThread(() =>
                     showAlertDialog(Localization.Static.Raw(ResourceKeyNames.Static.ServerError), 4));
             }

@@ -54,6 +54,7 @@ namespace ActionRadar.Droid.Activities
             _appVersion.MakeBold();
             _contactInfo.Text = Localization.Static.Raw(ResourceKeyNames.Static.ContactInfo);
             _sendButton.Text = Localization.Static.Lower(ResourceKeyNames.Static.SendMail);
+            _legend.Text = Localization.Static.Raw(ResourceKeyNames.Static.Legend);
             _riseDescr.Text = Localization.Static.Raw(ResourceKeyNames.Static.RiseDescription);
             _fallDescr.Text = Localization.Static.Raw(ResourceKeyNames.Static.FallDescription);
             _steadyDescr.Text = Localization.Static.Raw(ResourceKeyNames.Static.SteadyDescription);

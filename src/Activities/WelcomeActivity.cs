@@ -59,6 +59,7 @@ namespace ActionRadar.Droid.Activities
             _title.Text = Localization.Static.Raw(ResourceKeyNames.Static.WelcomeTitle);
             _idea.Text = Localization.Static.Raw(ResourceKeyNames.Static.WelcomeTextIdea);
             _working.Text = Localization.Static.Raw(ResourceKeyNames.Static.WelcomeTextWorking);
+            _legend.Text = Localization.Static.Raw(ResourceKeyNames.Static.Legend);
             _riseDescr.Text = Localization.Static.Raw(ResourceKeyNames.Static.RiseDescription);
             _fallDescr.Text = Localization.Static.Raw(ResourceKeyNames.Static.FallDescription);
             _steadyDescr.Text = Localization.Static.Raw(ResourceKeyNames.Static.SteadyDescription);

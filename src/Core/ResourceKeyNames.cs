@@ -12,6 +12,7 @@ namespace ActionRadar.Core.Localization
         public readonly string FallDescription = "Fewer people than half an hour ago";
         public readonly string GettingCity = "Finding your city...";
         public readonly string Gettinglocations = "Finding places near you...";
+        public readonly string Legend = "Legend";
         public readonly string LetsStart = "Let's start";
         public readonly string LoggingIn = "Logging in...";
         public readonly string NoCityFound = "Your city could not be found.";
