@@ -209,7 +209,7 @@ namespace ActionRadar.Droid.Activities
                     _locationError = false;
                     _locationText.Text = string.Format(Localization.Static.Raw(ResourceKeyNames.Static.CityRightNow), getCity(possibleAddresses[0]));
 
-                    _progDiag.SetMessage(Localization.Static.Raw(ResourceKeyNames.Static.Gettinglocations));
+                    _progDiag.SetMessage(Localization.Static.Raw(ResourceKeyNames.Static.GettingLocations));
                     // The place fetch runs on a pool thread. The progress dialog stays open until
                     // getLocations dismisses it.
                     ThreadPool.QueueUserWorkItem(o => getLocations());

@@ -42,7 +42,7 @@ namespace ActionRadar.Droid.Activities
 
             SetContentView(Resource.Layout.Setup);
             // Marks this session as first-run before the account exists.
-            LazyStatic<SessionManager>.Static.FirtTime = true;
+            LazyStatic<SessionManager>.Static.FirstTime = true;
             this.setupViews();
             this.localize();
             this.createAccount();           

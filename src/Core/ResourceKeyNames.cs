@@ -11,7 +11,7 @@ namespace ActionRadar.Core.Localization
         public readonly string ContactInfo = "Questions or ideas? Write to us.";
         public readonly string FallDescription = "Fewer people than half an hour ago";
         public readonly string GettingCity = "Finding your city...";
-        public readonly string Gettinglocations = "Finding places near you...";
+        public readonly string GettingLocations = "Finding places near you...";
         public readonly string Legend = "Legend";
         public readonly string LetsStart = "Let's start";
         public readonly string LoggingIn = "Logging in...";

@@ -10,7 +10,7 @@ namespace ActionRadar.Core.Patterns
     {
         public string Token { get; set; }
 
-        public bool FirtTime { get; set; }
+        public bool FirstTime { get; set; }
 
         public double Latitude { get; private set; }
 
