@@ -62,10 +62,10 @@ namespace ActionRadar.Droid.Activities
 
         private void assignEvents()
         {
-            _sendButton.Click += _sendButton_Click;
+            _sendButton.Click += sendButtonClick;
         }
 
-        private void _sendButton_Click(object sender, EventArgs e)
+        private void sendButtonClick(object sender, EventArgs e)
         {
             // The recipient is prefilled; subject and body are left to the user.
             Intent emailIntent = new Intent(Intent.ActionSend);

@@ -35,18 +35,18 @@ namespace ActionRadar.Droid.Concretes
             return activity.LayoutInflater.Inflate(Resource.Layout.LocationListItem, _parentView, false);
         }
 
-        protected override GeneralViewHolder populateHolder(GeneralViewHolder _holder)
+        protected override GeneralViewHolder populateHolder(GeneralViewHolder holder)
         {
-            var _model = (Location)items[itemPosition];
-            var _holderPhoto = (LocationItemViewHolder)_holder;
+            var location = (Location)items[itemPosition];
+            var locationHolder = (LocationItemViewHolder)holder;
 
             // A null entry is skipped and the row keeps its previous content.
-            if (_model != null)
+            if (location != null)
             {
-                _holderPhoto.ApplyData(_model, this.activity);
+                locationHolder.ApplyData(location, this.activity);
             }
 
-            return _holderPhoto;
+            return locationHolder;
         }
 
         protected override GeneralViewHolder setupView()

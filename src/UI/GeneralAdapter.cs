@@ -42,6 +42,6 @@ namespace ActionRadar.UI.Adapters
 
         protected abstract GeneralViewHolder setupView();
 
-        protected abstract GeneralViewHolder populateHolder(GeneralViewHolder _holder);
+        protected abstract GeneralViewHolder populateHolder(GeneralViewHolder holder);
     }
 }
