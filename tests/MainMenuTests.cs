@@ -109,7 +109,6 @@ namespace ActionRadar.Tests
                 phone.MainMenu();
                 phone.Do(Fix);
                 phone.StopServer();
-                Assert.Equal(2131427400, Resource.Drawable.PhotoFailed);
                 Assert.Contains("locationDetail_image_thumbnail image=PhotoFailed", phone.Do("item 0"));
             }
         }

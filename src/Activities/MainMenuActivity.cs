@@ -249,7 +249,7 @@ namespace ActionRadar.Droid.Activities
                     RunOnUiThread(() =>
                     {
                         _listView.Visibility = ViewStates.Visible;
-                        _listView.Adapter = new Concretes.LocationItemAdapter(_locations, this);
+                        _listView.Adapter = new LocationItemAdapter(_locations, this);
                         _progDiag.Dismiss();
                     });
                 }
@@ -277,7 +277,7 @@ namespace ActionRadar.Droid.Activities
         {
             try
             {
-                string response = await LocationAPIAccessor.Static.Post(APIKeys.Static.Android, SessionManager.Static.Token, SessionManager.Static.Latitude, SessionManager.Static.Longitude);
+                await LocationAPIAccessor.Static.Post(APIKeys.Static.Android, SessionManager.Static.Token, SessionManager.Static.Latitude, SessionManager.Static.Longitude);
             }
             catch (Exception err)
             {

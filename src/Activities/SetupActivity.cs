@@ -78,7 +78,7 @@ namespace ActionRadar.Droid.Activities
                     _statusText.Text = LazyStatic<Localization>.Static.Raw(LazyStatic<ResourceKeyNames>.Static.LoggingIn);
                     // Stored only after the server accepts the account, as encrypted JSON under
                     // "user", the key MainActivity reads on later launches.
-                    LazyStatic<PersistenceManager>.Static.AddJsonResponse(LazyStatic<Hummus.Core.Security.Encrypter>.Static.Encrypt(JsonConvert.SerializeObject(user)), "user");
+                    LazyStatic<PersistenceManager>.Static.AddJsonResponse(LazyStatic<Encrypter>.Static.Encrypt(JsonConvert.SerializeObject(user)), "user");
                     // Not awaited; login handles its own failures.
                     login(user.username, user.password);
                 }
@@ -120,7 +120,7 @@ namespace ActionRadar.Droid.Activities
         /// </summary>
         private void showAlertDialog(string msg)
         {
-            Android.App.AlertDialog.Builder dialog = new AlertDialog.Builder(this);
+            AlertDialog.Builder dialog = new AlertDialog.Builder(this);
             dialog.SetTitle(Resource.String.Error);
             dialog.SetMessage(msg);
             dialog.SetPositiveButton(LazyStatic<Localization>.Static.Raw(LazyStatic<ResourceKeyNames>.Static.OK), delegate {});

@@ -57,7 +57,7 @@ namespace ActionRadar.Droid.Activities
             // takes 180,000 bytes rather than 360,000.
             var options = new DisplayImageOptions.Builder()
                 .CacheOnDisk(true)
-                .ShowImageOnFail(2131427400)
+                .ShowImageOnFail(Resource.Drawable.PhotoFailed)
                 .BitmapConfig(Bitmap.Config.Rgb565)
                 .Build();
 
