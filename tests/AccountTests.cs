@@ -12,7 +12,7 @@ using Xunit;
 namespace ActionRadar.Tests
 {
     /// <summary>
-    /// Issue 3: the first launch sets up an account, later launches log in; the reply wrapper and
+    /// The first launch sets up an account, later launches log in; the reply wrapper and
     /// the store.
     /// </summary>
     public class AccountTests

@@ -4,7 +4,7 @@ using Xunit;
 namespace ActionRadar.Tests
 {
     /// <summary>
-    /// Issue 2: the app starts on the device; the Welcome and Settings screens.
+    /// The app starts on the device; the Welcome and Settings screens.
     /// </summary>
     public class AppTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace ActionRadar.Tests
 {
     /// <summary>
-    /// Issue 5: the alarm starts LocationService, which reports the next fix and stops.
+    /// The alarm starts LocationService, which reports the next fix and stops.
     /// </summary>
     public class LocationServiceTests
     {

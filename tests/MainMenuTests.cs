@@ -11,7 +11,7 @@ using Xunit;
 namespace ActionRadar.Tests
 {
     /// <summary>
-    /// Issue 4: the main menu's places, share, error paths, menu and the place detail; the rows'
+    /// The main menu's places, share, error paths, menu and the place detail; the rows'
     /// rules.
     /// </summary>
     public class MainMenuTests
